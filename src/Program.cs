@@ -84,6 +84,11 @@ partial class MainClass
 		AppDomain.CurrentDomain.AssemblyResolve += Resolve;
 	}
 	
+	static void HandleException(object sender, UnhandledExceptionEventArgs e)
+	{
+		MessageBox.Show(e.ExceptionObject.ToString());
+	}
+
 	/// <summary>
 	/// Windows Forms and the clipboard require a single-threaded apartment on the main thread.
 	/// </summary>
