@@ -58,15 +58,14 @@ partial class MainClass
 
 		ScriptEngine.SetMessageNotifierName("Produire.CoreLibrary.WinFormMessageNotifier, Produire.WinControl, Version=1.0.0.0, Culture=neutral, PublicKeyToken=cdfd51753ea89a11");
 		se = new ScriptEngine();
-		var vs = se;
-		vs.ApplicationArguments = arr;
-		vs.SetInvokeControl();
-		vs.LoadAppResource("CSVClip.PApplication");
+		se.ApplicationArguments = arr;
+		se.SetInvokeControl();
+		se.LoadAppResource("CSVClip.PApplication");
 		var us = Parser.SourceUnit.Load(ca, "CSVClip", new String[]
 		{
 			"csv_opener.rdrx","csv_clip.rdrx",
 		});
-		vs.Run(us, pm);
+		se.Run(us, pm);
 	}
 
 	static MainClass()
