@@ -54,14 +54,12 @@ partial class MainClass
 		pm.LoadAsStandard(list["Produire.Data.Base, Version=1.0.0.0, Culture=neutral, PublicKeyToken=cdfd51753ea89a11"], "Produire.Data.Base.dll");
 		pm.LoadAsStandard(list["Produire.Office, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null"], "Produire.Office.dll");
 
-		var ca = Assembly.GetEntryAssembly();
-
 		ScriptEngine.SetMessageNotifierName("Produire.CoreLibrary.WinFormMessageNotifier, Produire.WinControl, Version=1.0.0.0, Culture=neutral, PublicKeyToken=cdfd51753ea89a11");
 		se = new ScriptEngine();
 		se.ApplicationArguments = arr;
 		se.SetInvokeControl();
 		se.LoadAppResource("CSVClip.PApplication");
-		var us = Parser.SourceUnit.Load(ca, "CSVClip", new String[]
+		var us = Parser.SourceUnit.Load(Assembly.GetEntryAssembly(), "CSVClip", new String[]
 		{
 			"csv_opener.rdrx","csv_clip.rdrx",
 		});
