@@ -96,7 +96,6 @@ partial class MainClass
 		Application.SetCompatibleTextRenderingDefault(false);
 		RuntimeHelper.InitApp();
 
-		var cl = new MainClass();
-		cl.RunCode(arr);
+		new MainClass().RunCode(arr);
 	}
 }
