@@ -59,11 +59,11 @@ partial class MainClass
 		se.ApplicationArguments = arr;
 		se.SetInvokeControl();
 		se.LoadAppResource("CSVClip.PApplication");
-		var us = Parser.SourceUnit.Load(Assembly.GetEntryAssembly(), "CSVClip", new String[]
+		var units = Parser.SourceUnit.Load(Assembly.GetEntryAssembly(), "CSVClip", new String[]
 		{
 			"csv_opener.rdrx","csv_clip.rdrx",
 		});
-		se.Run(us, pm);
+		se.Run(units, pm);
 	}
 
 	static MainClass()
